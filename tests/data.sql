@@ -1,0 +1,25 @@
+-- Current user U1 (departments D1, D3), current department D1; D1 and D2 form group G1, D4 has no group.
+TRUNCATE DEPT_DICT, USERS, USER_DEPT, PAT_MASTER_INDEX, PAT_VISIT, PATS_IN_HOSPITAL, MR_ON_LINE, MR_FILE_INDEX, EMR_CONSULT_MASTER, EMR_CONSULT_DETAIL;
+INSERT INTO DEPT_DICT VALUES ('D1','内科一','G1'), ('D2','内科二','G1'), ('D3','外科','G2'), ('D4','急诊',NULL);
+INSERT INTO USERS VALUES ('U1'), ('U2');
+INSERT INTO USER_DEPT VALUES ('U1','D1'), ('U1','D3'), ('U2','D2');
+INSERT INTO PAT_MASTER_INDEX VALUES ('P1','I1','张三','男','1960-01-01'), ('P2','I2','李四','女','1970-01-01'), ('P3','I3','王五','男','1980-01-01');
+-- P1/1 is kept; P2/1 is dropped by MR_ON_LINE.STATUS, P2/2 by MR_DOCTOR_PART_STATUS; P3/1 lies in D4.
+INSERT INTO PAT_VISIT VALUES ('P1',1,'自费','2026-01-01',NULL,'D2',NULL,0,'干部'), ('P2',1,'医保','2026-01-01',NULL,'D1',NULL,0,NULL),
+  ('P2',2,'医保','2026-01-02',NULL,'D2',NULL,3,NULL), ('P3',1,'自费','2026-01-03',NULL,'D4',NULL,0,NULL);
+INSERT INTO PATS_IN_HOSPITAL VALUES ('P1',1,'W1','D2','01','2026-01-01','1','稳定','肺炎','赵医生'), ('P2',1,'W1','D1','02',NULL,NULL,NULL,NULL,NULL),
+  ('P2',2,'W1','D2','03',NULL,NULL,NULL,NULL,NULL), ('P3',1,'W2','D4','04',NULL,NULL,NULL,NULL,NULL);
+INSERT INTO MR_ON_LINE VALUES ('P1',1,'D2','+1','0','DR1',NULL,NULL,NULL,'1'), ('P1',2,'D2','+2','0','DR1',NULL,NULL,NULL,NULL),
+  ('P1',3,'D2','+3','0','DR1',NULL,NULL,NULL,NULL), ('P2',1,'D1','+4','1','DR1',NULL,NULL,NULL,NULL),
+  ('P2',2,'D2','+5','0','DR1',NULL,NULL,NULL,NULL), ('P3',1,'D4','+6','0','DR1',NULL,NULL,NULL,NULL);
+-- P1/2 is dropped by FILE_FLAG 'T', P1/3 by MR_CLASS.
+INSERT INTO MR_FILE_INDEX VALUES ('P1',1,'F','AL'), ('P1',2,'T','AL'), ('P1',3,'F','XX'), ('P2',1,'F','AL'), ('P2',2,'F','AL');
+INSERT INTO EMR_CONSULT_MASTER VALUES ('P1',1,'2026-01-05 09:00:00','普通',NULL,'D2','内科二','DR1','钱医生',1,1),
+  ('P2',1,'2026-01-06 10:00:00','普通',NULL,'D1','内科一','DR2','孙医生',1,1), ('P1',2,'2026-01-07 09:00:00','普通',NULL,'D2','内科二','DR1','钱医生',1,1),
+  ('P1',3,'2026-01-08 09:00:00','普通',NULL,'D2','内科二','DR1','钱医生',1,1), ('P2',2,'2026-01-09 09:00:00','急',NULL,'D2','内科二','DR1','钱医生',1,2),
+  ('P2',3,'2026-01-10 09:00:00','普通',NULL,'D1','内科一','DR2','孙医生',1,9), ('P3',1,'2026-01-11 09:00:00','普通',NULL,'D4','急诊','DR3','周医生',1,9);
+INSERT INTO EMR_CONSULT_DETAIL VALUES ('P1',1,'2026-01-05 09:00:00','D1','内科一',1,NULL,NULL,NULL),
+  ('P1',1,'2026-01-05 09:00:00','D3','外科',1,'2026-01-05 10:00:00',NULL,NULL), ('P1',1,'2026-01-05 09:00:00','D4','急诊',9,NULL,NULL,NULL),
+  ('P2',1,'2026-01-06 10:00:00','D3','外科',1,NULL,NULL,NULL), ('P1',2,'2026-01-07 09:00:00','D1','内科一',1,NULL,NULL,NULL),
+  ('P1',3,'2026-01-08 09:00:00','D1','内科一',1,NULL,NULL,NULL), ('P2',2,'2026-01-09 09:00:00','D1','内科一',2,'2026-01-09 10:00:00','吴医生','2026-01-09 11:00:00'),
+  ('P2',2,'2026-01-09 09:00:00','D3','外科',9,'2026-01-09 10:00:00','郑医生','2026-01-09 12:00:00');
