@@ -53,9 +53,10 @@ public class ConsultWSDALTests
     [Fact]
     public void DetailListHasDepartmentsOfConsultationInProgressWrittenInAnyCulture()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("en-GB");
         DataTable dt = dal.getDeptConsultDetailList("P1", 1, new DateTime(2026, 1, 5, 9, 0, 0));
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = culture;
         // D4 has ended (status 9).
         Assert.Equal(new[] { "D1|内科一|申请", "D3|外科|接受" }, Rows(dt, "DEPT_CODE", "DEPT_NAME", "CONSULT_STATUS_NAME"));
     }
