@@ -177,9 +177,7 @@ namespace ELBEREX.CONSULTWS
         public static DataTable GetUserDept(string strUserID)
         {
             string sqlCmd = "select b.USER_DEPT,c.DEPT_NAME from users a,user_dept b,dept_dict c where a.user_id=b.user_id and b.user_dept=c.dept_code and a.user_id='" + EscapeSql(strUserID) + "'";
-            DataTable dt = new DataTable();
-            dt = DALUse.Query(sqlCmd).Tables[0];
-            return dt;
+            return DALUse.Query(sqlCmd).Tables[0];
         }
 
         /// <summary>
@@ -190,12 +188,9 @@ namespace ELBEREX.CONSULTWS
         public DataSet getConsultFinish(string strDeptCode)
         {
             string strDeptGroup = "";
-            DataSet dsResult = new DataSet();
 
             string sqlCmd = "SELECT DEPT_CODE FROM DEPT_DICT WHERE DEPT_GROUP=(SELECT DEPT_GROUP FROM DEPT_DICT WHERE DEPT_CODE='" + EscapeSql(strDeptCode) + "')";
-            DataTable dtGroupDept = new DataTable();
-
-            dtGroupDept = DALUse.Query(sqlCmd).Tables[0];
+            DataTable dtGroupDept = DALUse.Query(sqlCmd).Tables[0];
             foreach (DataRow dr in dtGroupDept.Rows)
             {
                 strDeptGroup += "'" + EscapeSql(dr["DEPT_CODE"].ToString()) + "',";
@@ -212,8 +207,7 @@ namespace ELBEREX.CONSULTWS
             sqlCmd = "SELECT * from EMR_CONSULT_MASTER ";
             sqlCmd += " WHERE DEPT_CODE in (" + strDeptGroup + ")  ";
             sqlCmd += "  and CONSULT_STATUS=9 ";
-            dsResult = DALUse.Query(sqlCmd);
-            return dsResult;
+            return DALUse.Query(sqlCmd);
         }
 
 
@@ -225,11 +219,8 @@ namespace ELBEREX.CONSULTWS
         public DataSet getPatientListByDept(string strDeptcode)
         {
             string strDeptGroup = "";
-            DataSet dsResult = new DataSet();
             string sqlCmd = "SELECT DEPT_CODE FROM DEPT_DICT WHERE DEPT_GROUP=(SELECT DEPT_GROUP FROM DEPT_DICT WHERE DEPT_CODE='" + EscapeSql(strDeptcode) + "')";
-            DataTable dtGroupDept = new DataTable();
-
-            dtGroupDept = DALUse.Query(sqlCmd).Tables[0];
+            DataTable dtGroupDept = DALUse.Query(sqlCmd).Tables[0];
             foreach (DataRow dr in dtGroupDept.Rows)
             {
                 strDeptGroup += "'" + EscapeSql(dr["DEPT_CODE"].ToString()) + "',";
@@ -268,8 +259,7 @@ namespace ELBEREX.CONSULTWS
             sqlCmd += " ( b.MR_DOCTOR_PART_STATUS < 3 ) AND  ";
             sqlCmd += " ( c.DEPT_CODE in (" + strDeptGroup + ")) AND ";
             sqlCmd += " ( c.REQUEST_DOCTOR_ID is not null )";
-            dsResult = DALUse.Query(sqlCmd);
-            return dsResult;
+            return DALUse.Query(sqlCmd);
         }
         /// <summary>
         /// 临床科室-会诊列表(接受会诊)
