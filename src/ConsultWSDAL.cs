@@ -170,7 +170,7 @@ namespace ELBEREX.CONSULTWS
         }
         
         /// <summary>
-        /// 根据用户ID获得饿科室信息
+        /// 根据用户ID获得科室信息
         /// </summary>
         /// <param name="strUserID"></param>
         /// <returns></returns>
